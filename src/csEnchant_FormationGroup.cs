@@ -1,0 +1,48 @@
+using UnityEngine;
+
+/// <summary>
+/// Parent of the formation toggles; child order is the formation index.
+/// </summary>
+public class csEnchant_FormationGroup : MonoBehaviour {
+
+    public csEnchant_PosManager m_posManager;
+
+    public void OnToggleChanged()
+    {
+        // Stays -1 when no toggle is on, for example while a toggle group switches, and then
+        // nothing is selected.
+        int activeChild = -1;
+
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            if (transform.GetChild(i).GetComponent<UnityEngine.UI.Toggle>().isOn)
+            {
+                activeChild = i;
+                // Only the first toggle that is on counts.
+                break;
+            }
+        }
+
+        if (activeChild != -1)
+        {
+            m_posManager.OnSelected(activeChild);
+        }
+    }
+
+
+    /// <summary>
+    /// bUse true means the formation is switched off, so its no-use overlay is shown.
+    /// </summary>
+    public void OnCheckedNoUse(int index, bool bUse)
+    {
+
+        if (bUse)
+        {
+            BroadcastMessage("TurnOffState", index, SendMessageOptions.DontRequireReceiver);
+        }
+        else
+        {
+            BroadcastMessage("TurnOnState", index, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+}
