@@ -233,7 +233,7 @@ public class JobTests : GameTest
         string text = Text("DebugPanel");
         Assert.Contains("주인공의 현재 레벨 : 1", text);
         Assert.Contains("기본공격력 : 12\n장비공격력 : 0", text);
-        Assert.Contains("최종 공격력 : 12\n최종 max체력 : 150", text);
+        Assert.EndsWith("최종 공격력 : 12\n최종 max체력 : 150\n", text);
 
         UnityEngine.Object.Destroy(GameObject.FindGameObjectWithTag("Player"));
         Run("send DebugPanel UpdateData");
