@@ -438,8 +438,8 @@ namespace UnityEngine
         internal static Type FindType(string name)
         {
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-                foreach (string prefix in new[] { "", "UnityEngine.", "UnityEngine.UI." })
-                    if (a.GetType(prefix + name) != null) return a.GetType(prefix + name);
+                foreach (Type t in new[] { "", "UnityEngine.", "UnityEngine.UI." }.Select(prefix => a.GetType(prefix + name)))
+                    if (t != null) return t;
             throw new TypeLoadException(name);
         }
     }
