@@ -37,7 +37,7 @@ public class ReportData : csSingleton<ReportData>
 		{
 			m_party[i].deal = 0;
 			m_party[i].kill = 0;
-			if (m_party[i].className == className) m_party[i].isMain = true;
+			m_party[i].isMain = m_party[i].className == className;
 		}
 	}
 

@@ -148,7 +148,7 @@ public class SidekickManager : csSingleton<SidekickManager>
 			print("꼬붕매니저 : 작동중지");
 			CancelInvoke();
 			m_sidekickIndexes = null;
-			m_listSidekick.Initialize();
+			System.Array.Clear(m_listSidekick, 0, m_listSidekick.Length);
 		}
 	}
 
@@ -202,6 +202,7 @@ public class SidekickManager : csSingleton<SidekickManager>
     {
         for (int i = 0; i < m_oneTimeMake; i++)
         {
+			if (m_curCount >= m_maxCount) break;
 			int randomIndex = m_sidekickIndexes[Random.Range(0, m_sidekickIndexes.Length)];
 
 			string myClass = csSingleton<CurrentData>.instance.m_charInfo[randomIndex].className;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
+using System.Globalization;
 
 
 /// <summary>
@@ -119,11 +120,11 @@ public class csEnchant_PosManager : MonoBehaviour
                     string[] aPos = positionString.Split(',');
                     // The string holds three comma-separated floats as written by SaveStruct, for
                     // example "-1.5,0,1.5".
-                    m_data[i].pos[j].position = new Vector3(float.Parse(aPos[0]), float.Parse(aPos[1]), float.Parse(aPos[2]));
+                    m_data[i].pos[j].position = new Vector3(float.Parse(aPos[0], CultureInfo.InvariantCulture), float.Parse(aPos[1], CultureInfo.InvariantCulture), float.Parse(aPos[2], CultureInfo.InvariantCulture));
 
                     string rotationString = PlayerPrefs.GetString("Sidekick_Pos_" + formationString + "_" + posString + "_rotation");
                     string[] aRot = rotationString.Split(',');
-                    m_data[i].pos[j].rotation = new Vector3(float.Parse(aRot[0]), float.Parse(aRot[1]), float.Parse(aRot[2]));
+                    m_data[i].pos[j].rotation = new Vector3(float.Parse(aRot[0], CultureInfo.InvariantCulture), float.Parse(aRot[1], CultureInfo.InvariantCulture), float.Parse(aRot[2], CultureInfo.InvariantCulture));
 
                     m_data[i].pos[j].stepHp = PlayerPrefs.GetInt("Sidekick_Pos_" + formationString + "_" + posString + "_HP");
                     m_data[i].pos[j].stepAtk = PlayerPrefs.GetInt("Sidekick_Pos_" + formationString + "_" + posString + "_ATK");
@@ -172,15 +173,15 @@ public class csEnchant_PosManager : MonoBehaviour
 
             for (int j = 0; j < m_data[i].pos.Length; j++)
             {
-                // Floats are joined with commas by ToString and read back the same way with
-                // float.Parse.
-                string positionString = m_data[i].pos[j].position.x.ToString() + ","
-                    + m_data[i].pos[j].position.y.ToString() + ","
-                    + m_data[i].pos[j].position.z.ToString();
+                // Floats are written in the invariant culture, with a dot, and joined with commas, so
+                // float.Parse reads them back the same under any device locale.
+                string positionString = m_data[i].pos[j].position.x.ToString(CultureInfo.InvariantCulture) + ","
+                    + m_data[i].pos[j].position.y.ToString(CultureInfo.InvariantCulture) + ","
+                    + m_data[i].pos[j].position.z.ToString(CultureInfo.InvariantCulture);
 
-                string rotationString = m_data[i].pos[j].rotation.x.ToString() + ","
-                    + m_data[i].pos[j].rotation.y.ToString() + ","
-                    + m_data[i].pos[j].rotation.z.ToString();
+                string rotationString = m_data[i].pos[j].rotation.x.ToString(CultureInfo.InvariantCulture) + ","
+                    + m_data[i].pos[j].rotation.y.ToString(CultureInfo.InvariantCulture) + ","
+                    + m_data[i].pos[j].rotation.z.ToString(CultureInfo.InvariantCulture);
 
                 posString = (j + 1).ToString();
 

@@ -116,12 +116,16 @@ public class csEnchant_StatModifier : MonoBehaviour
             m_text.text = symbol+(v*csSingleton<CurrentData>.instance.sidekick_modify_atkSpd);
         }
 
-        // At 15 the max marker replaces the up button; it is not put back here when the value
-        // drops.
+        // At 15 the max marker replaces the up button; below 15 the up button comes back.
         if (m_slider.value >= 15)
         {
             m_maxButton.SetActive(true);
             m_btnUp.gameObject.SetActive(false);
+        }
+        else
+        {
+            m_maxButton.SetActive(false);
+            m_btnUp.gameObject.SetActive(true);
         }
 
         // Clamped so 15 and above still show the last price.

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -191,6 +192,9 @@ public class JobTests : GameTest
         Assert.Equal(5, first.m_hp);
         Assert.True(manager.Heal_Full_OnlyOne());
         Assert.Equal(Math.Min(105, first.m_maxHp), first.m_hp);
+
+        Run("scene Ready");
+        Assert.Equal(0, manager.GetSurvivedSidekickCount());
     }
 
     [Fact]
@@ -216,10 +220,14 @@ public class JobTests : GameTest
         Assert.Equal(4, Sidekicks().Length);
         manager.DiscountHelp();
         Assert.Equal(3, manager.m_curCount);
+        Run("wait 150");
+        Assert.Equal(10, manager.m_curCount);
+        Assert.Equal(11, Sidekicks().Length);
 
         manager.OnStopMakeSidekick();
+        manager.DiscountHelp();
         Run("wait 30");
-        Assert.Equal(4, Sidekicks().Length);
+        Assert.Equal(11, Sidekicks().Length);
     }
 
     [Fact]
@@ -255,6 +263,10 @@ public class JobTests : GameTest
     [Fact]
     public void FormationScreenOpensWithSavedPlacesUpToCapacity()
     {
+        CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
         PlayerPrefs.SetString("Sidekick_Pos_1_2_position", "0.5,0,-1");
         PlayerPrefs.SetString("Sidekick_Pos_1_2_rotation", "0,90,0");
         PlayerPrefs.SetInt("Sidekick_Pos_1_2_ATK", 3);
@@ -266,7 +278,9 @@ public class JobTests : GameTest
         Assert.Null(Program.Find("Positions/4"));
         Assert.True(Program.Find("Formation1").GetComponent<Toggle>().isOn);
 
-        Run("down 0.5 -1", "up");
+        Run("down 0 -1", "up");
+        Assert.Equal("0.5,0,-1", PlayerPrefs.GetString("Sidekick_Pos_1_2_position"));
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Assert.Equal(3, Program.Find("atk/Slider").GetComponent<Slider>().value);
         Assert.Equal("+6", Text("atk/Slider/Text"));
     }
@@ -356,6 +370,10 @@ public class JobTests : GameTest
         Assert.NotNull(Program.Find("spd/Max"));
         Assert.Null(Program.Find("spd/Up"));
         Assert.Equal(100000, Data.GetGold());
+
+        Run("down 0 -1.5", "up");
+        Assert.NotNull(Program.Find("spd/Up"));
+        Assert.Null(Program.Find("spd/Max"));
     }
 
     [Fact]
