@@ -31,12 +31,12 @@ public class csEnchant_FormationGroup : MonoBehaviour {
 
 
     /// <summary>
-    /// bUse true means the formation is switched off, so its no-use overlay is shown.
+    /// Shows the no-use overlay of the formation button at index while it is switched off.
     /// </summary>
-    public void OnCheckedNoUse(int index, bool bUse)
+    public void OnCheckedNoUse(int index, bool bDontUse)
     {
 
-        if (bUse)
+        if (bDontUse)
         {
             BroadcastMessage("TurnOffState", index, SendMessageOptions.DontRequireReceiver);
         }

@@ -223,14 +223,14 @@ public class csEnchant_PosManager : MonoBehaviour
     }
 
     /// <summary>
-    /// bUse true means the current formation is switched off.
+    /// Switches the current formation off or on, and saves.
     /// </summary>
-    public void OnToggled(bool bUse)
+    public void OnToggled(bool bDontUse)
     {
         if (m_curFormation != -1)
         { 
-            m_data[m_curFormation].bDontUse = bUse;
-            m_groupBtnManager.OnCheckedNoUse(m_curFormation, bUse);
+            m_data[m_curFormation].bDontUse = bDontUse;
+            m_groupBtnManager.OnCheckedNoUse(m_curFormation, bDontUse);
         }
 
         SaveStruct();

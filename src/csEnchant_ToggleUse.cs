@@ -37,16 +37,16 @@ public class csEnchant_ToggleUse : MonoBehaviour
     /// Setting isOn raises the change event when the value differs, which updates the no-use
     /// window.
     /// </summary>
-    public void OnChangeFormation(bool bUse)
+    public void OnChangeFormation(bool bDontUse)
     {
-        m_toggle.isOn = bUse;
+        m_toggle.isOn = bDontUse;
     }
 
-    public void OnToggled(bool bUse)
+    public void OnToggled(bool bDontUse)
     {
         //사용중지 여부
-        m_posManager.OnToggled(bUse);
+        m_posManager.OnToggled(bDontUse);
         // This image being enabled is what blocks dragging in csEnchant_PosSelf.
-        m_noUseWindow.enabled = bUse;
+        m_noUseWindow.enabled = bDontUse;
     }
 }
