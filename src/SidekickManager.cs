@@ -99,7 +99,7 @@ public class SidekickManager : csSingleton<SidekickManager>
 	void HealToSidekickIndex(int i, int heal)
 	{
 		m_listSidekick[i].SendMessage("GetDamage", heal, SendMessageOptions.DontRequireReceiver);
-		GameObject obj = (GameObject)Instantiate(Resources.Load("Prefabs/Effect_Base/CartoonFX_Prefab/CFXM2_PickupHeart3") as GameObject);
+		GameObject obj = Instantiate(Resources.Load("Prefabs/Effect_Base/CartoonFX_Prefab/CFXM2_PickupHeart3") as GameObject);
 		obj.transform.SetParent(m_listSidekick[i].transform);
 		obj.transform.localPosition = Vector3.zero;
     }
@@ -209,7 +209,7 @@ public class SidekickManager : csSingleton<SidekickManager>
 			int level = csSingleton<CurrentData>.instance.m_charInfo[randomIndex].level;
 
 			string frefabName = csSingleton<TableManager>.instance.m_playerStat.FindAll_클래스(myClass).Find(x => x.레벨.Equals(level + "")).겉모습프리팹;
-            GameObject obj = (GameObject)Instantiate(Resources.Load("Prefabs/Characters/" + frefabName) as GameObject);
+            GameObject obj = Instantiate(Resources.Load("Prefabs/Characters/" + frefabName) as GameObject);
             obj.name = "Sidekick";
             obj.tag = "Sidekick";
 
@@ -218,7 +218,7 @@ public class SidekickManager : csSingleton<SidekickManager>
 
             if (csSingleton<CurrentData>.instance.m_bUseHpBar)
             {
-                GameObject pHpBar = (GameObject)Instantiate(Resources.Load("Prefabs/UIpf_HPbar") as GameObject);
+                GameObject pHpBar = Instantiate(Resources.Load("Prefabs/UIpf_HPbar") as GameObject);
                 pHpBar.transform.SetParent(GameObject.FindGameObjectWithTag("WorldSpaceUICamera").transform);
                 obj.SendMessage("SetHpBar", pHpBar, SendMessageOptions.DontRequireReceiver);
 

@@ -31,6 +31,8 @@ namespace UnityEngine
             return copy;
         }
 
+        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
+
         public static T FindObjectOfType<T>() where T : Object
         {
             return Engine.s_objects.Where(g => g.activeInHierarchy).SelectMany(g => g.m_components).OfType<T>().FirstOrDefault();
