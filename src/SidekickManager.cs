@@ -208,8 +208,8 @@ public class SidekickManager : csSingleton<SidekickManager>
 			string myClass = csSingleton<CurrentData>.instance.m_charInfo[randomIndex].className;
 			int level = csSingleton<CurrentData>.instance.m_charInfo[randomIndex].level;
 
-			string frefabName = csSingleton<TableManager>.instance.m_playerStat.FindAll_클래스(myClass).Find(x => x.레벨.Equals(level + "")).겉모습프리팹;
-            GameObject obj = Instantiate(Resources.Load("Prefabs/Characters/" + frefabName) as GameObject);
+			string prefabName = csSingleton<TableManager>.instance.m_playerStat.FindAll_클래스(myClass).Find(x => x.레벨.Equals(level + "")).겉모습프리팹;
+            GameObject obj = Instantiate(Resources.Load("Prefabs/Characters/" + prefabName) as GameObject);
             obj.name = "Sidekick";
             obj.tag = "Sidekick";
 
